@@ -303,18 +303,17 @@ public class UIManager : MonoBehaviour
     public GameObject activeFish()
     {
         fishes[fishIndex].SetActive(true);
-        fishes[fishIndex].GetComponent<fishAI>().fishForce = 0.1f;
-        fishes[fishIndex].GetComponent<fishAI>().playerForce = 0.07f;
+        GameObject fish = fishes[fishIndex];
 
         // A wrapper named "GameObject" holds the real fish as its first child.
         if (fishes[fishIndex].name == "GameObject")
         {
-            return fishes[fishIndex].transform.GetChild(0).gameObject;
+            fish = fishes[fishIndex].transform.GetChild(0).gameObject;
         }
-        else
-        {
-            return fishes[fishIndex];
-        }
+        // Pinned on the fish that is returned, whose fishAI is the one enabled and updated.
+        fish.GetComponent<fishAI>().fishForce = 0.1f;
+        fish.GetComponent<fishAI>().playerForce = 0.07f;
+        return fish;
     }
 
     public void setActiveFishFunc(bool isDown)
@@ -708,12 +707,14 @@ public class UIManager : MonoBehaviour
         fishingRod.SetActive(true);
 
         activeFish().GetComponent<Rigidbody>().isKinematic = true;
-        // The fish now hangs from the victory rope's last segment at the marker's pose.
-        activeFish().transform.SetParent(lastCylinderVictoryRope);
+        // The fish now hangs from the victory rope's last segment at the marker's pose. Taken
+        // once: a fish taken out of its wrapper is no longer found there.
+        Transform fish = activeFish().transform;
+        fish.SetParent(lastCylinderVictoryRope);
 
-        activeFish().transform.position = position.position;
-        activeFish().transform.rotation = position.rotation;
-        activeFish().transform.localScale = position.localScale;
+        fish.position = position.position;
+        fish.rotation = position.rotation;
+        fish.localScale = position.localScale;
 
         victoryRope.SetActive(true);
         waterSplatterImg.SetActive(true);
