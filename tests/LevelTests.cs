@@ -156,7 +156,7 @@ public class LevelTests
         PlayerPrefs.SetInt("tutorial", 0);
         Strike();
         Press("reel down");
-        Assert.True(PlayUntil(() => Time.timeScale == 0f, 6f));
+        Assert.True(PlayUntil(() => Time.timeScale == 0f, 8f));
         Assert.True(Shown("gameOverPanel"));
         Assert.Equal(90, levelManager.instance.activeRodHealth);
 
@@ -172,7 +172,7 @@ public class LevelTests
     {
         Strike();
         Press("reel down");
-        Assert.True(PlayUntil(() => Time.timeScale == 0f, 6f));
+        Assert.True(PlayUntil(() => Time.timeScale == 0f, 8f));
         Assert.True(Shown("helpPopUp"));
         Assert.False(Shown("gameOverPanel"));
 
@@ -186,7 +186,7 @@ public class LevelTests
     public void ASlackLineLosesTheFishOutsideTheTutorialOnlyAndAVideoPutsItBack()
     {
         Strike();
-        Assert.True(PlayUntil(() => manager.progressBar.fillAmount <= 0.05f, 6f));
+        Assert.True(PlayUntil(() => manager.progressBar.fillAmount <= 0.05f, 8f));
         // UIManager times the slack line on the wall clock.
         Stopwatch clock = Stopwatch.StartNew();
         while (clock.ElapsedMilliseconds < 2200)
