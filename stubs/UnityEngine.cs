@@ -111,6 +111,9 @@ namespace UnityEngine
         {
             return gameObject.GetComponent<T>();
         }
+
+        // Still on its object, and that object active.
+        internal bool attached => gameObject.activeInHierarchy && gameObject.components.Contains(this);
     }
 
     /// <summary>
@@ -201,7 +204,7 @@ namespace UnityEngine
             }
         }
 
-        internal bool live => isEnabled && gameObject.activeInHierarchy && gameObject.components.Contains(this);
+        internal bool live => isEnabled && attached;
     }
 
     public class MonoBehaviour : Behaviour
@@ -338,8 +341,7 @@ namespace UnityEngine
             {
                 foreach (Component component in gameObject.components.ToArray())
                 {
-                    if (component is T found && gameObject.activeInHierarchy && gameObject.components.Contains(component)
-                        && (evenDisabled || ((Behaviour)component).enabled))
+                    if (component is T found && component.attached && (evenDisabled || ((Behaviour)component).enabled))
                     {
                         action(found);
                     }
