@@ -37,7 +37,7 @@ public class iTween : MonoBehaviour
     {
         Transform transform = target.transform;
         Vector3 from = transform.position;
-        Launch(target, time, EaseType.linear, (done, before) => transform.position = done >= 1f ? position : from + (position - from) * done);
+        Launch(target, time, EaseType.linear, (done, before) => transform.position = Toward(from, position, done));
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ public class iTween : MonoBehaviour
     {
         Transform transform = target.transform;
         Vector3 from = transform.localScale;
-        Launch(target, time, EaseType.linear, (done, before) => transform.localScale = done >= 1f ? scale : from + (scale - from) * done);
+        Launch(target, time, EaseType.linear, (done, before) => transform.localScale = Toward(from, scale, done));
     }
 
     /// <summary>
@@ -127,6 +127,12 @@ public class iTween : MonoBehaviour
         Vector3 from = transform.eulerAngles;
         Vector3 turn = new Vector3(Mathf.DeltaAngle(from.x, angles.x), Mathf.DeltaAngle(from.y, angles.y), Mathf.DeltaAngle(from.z, angles.z));
         Launch(target, time, easeType, (done, before) => transform.eulerAngles = done >= 1f ? angles : from + turn * done);
+    }
+
+    // Exactly on the target when done.
+    private static Vector3 Toward(Vector3 from, Vector3 to, float done)
+    {
+        return done >= 1f ? to : from + (to - from) * done;
     }
 
     private static void Launch(GameObject target, Hashtable args, Action<float, float> step)
