@@ -336,9 +336,14 @@ public class UIManager : MonoBehaviour
         Time.timeScale = prevTimeValue;
     }
 
+    private IEnumerator pauseRoutine;
+
     public void pause()
     {
-        StartCoroutine(pauseHelper());
+        // Saved now as well, so a resume before pauseHelper freezes time restores this scale.
+        prevTimeValue = Time.timeScale;
+        pauseRoutine = pauseHelper();
+        StartCoroutine(pauseRoutine);
     }
 
     IEnumerator pauseHelper() {
@@ -360,6 +365,8 @@ public class UIManager : MonoBehaviour
 
     public void resume()
     {
+        // A resume within the scale-in cancels the pending freeze.
+        StopCoroutine(pauseRoutine);
         reelSound.Stop();
         pauseBtn.SetActive(true);
         buttonParent.SetActive(true);

@@ -235,6 +235,11 @@ namespace UnityEngine
             }
         }
 
+        public void StopCoroutine(IEnumerator routine)
+        {
+            timers.RemoveAll(timer => timer.routine != null && timer.routine == routine);
+        }
+
         public void StopAllCoroutines()
         {
             timers.RemoveAll(timer => timer.routine != null);

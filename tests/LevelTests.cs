@@ -227,6 +227,12 @@ public class LevelTests
     {
         Play(1f);
         Press("pause");
+        Press("resume");
+        Play(1f);
+        Assert.False(Shown("pauseScreen"));
+        Assert.Equal(1f, Time.timeScale);
+
+        Press("pause");
         Play(1f);
         Assert.True(Shown("pauseScreen"));
         Assert.Equal(0f, Time.timeScale);
