@@ -329,6 +329,8 @@ public class UIManager : MonoBehaviour
     {
         prevTimeValue = Time.timeScale;
         Time.timeScale = 0f;
+        // The slack-line stopwatch runs on the wall clock; Update starts it again once time runs.
+        watch.Stop();
     }
 
     public void resumeTime()
@@ -563,8 +565,8 @@ public class UIManager : MonoBehaviour
         }
 
         // Start on a running stopwatch does not reset it, so it counts continuously while the bar
-        // stays at or below 0.05.
-        if (progressBar.fillAmount <= 0.05f  && strikeSequenceBool && !moveFishToAnimatePoint)
+        // stays at or below 0.05 and time runs.
+        if (progressBar.fillAmount <= 0.05f  && strikeSequenceBool && !moveFishToAnimatePoint && Time.timeScale > 0f)
         {
             watch.Start();
         }

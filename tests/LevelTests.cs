@@ -182,18 +182,31 @@ public class LevelTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    [Fact]
-    public void ASlackLineLosesTheFishOutsideTheTutorialOnlyAndAVideoPutsItBack()
+    // UIManager times the slack line on the wall clock: 2.2 s of it, at 50 frames a second.
+    private static void PlayOnTheWallClock()
     {
-        Strike();
-        Assert.True(PlayUntil(() => manager.progressBar.fillAmount <= 0.05f, 8f));
-        // UIManager times the slack line on the wall clock.
         Stopwatch clock = Stopwatch.StartNew();
         while (clock.ElapsedMilliseconds < 2200)
         {
             Engine.Frame(1f / 60f);
             Thread.Sleep(20);
         }
+    }
+
+    [Fact]
+    public void ASlackLineLosesTheFishOutsideTheTutorialOnlyAndAVideoPutsItBack()
+    {
+        PlayerPrefs.SetInt("tutorial", 0);
+        Strike();
+        Assert.True(PlayUntil(() => manager.progressBar.fillAmount <= 0.05f, 8f));
+        Press("pause");
+        Play(1f);
+        PlayOnTheWallClock();
+        Assert.True(manager.fishingRod.activeSelf);
+
+        PlayerPrefs.SetInt("tutorial", 1);
+        Press("resume");
+        PlayOnTheWallClock();
         Assert.True(manager.fishingRod.activeSelf);
 
         PlayerPrefs.SetInt("tutorial", 0);
