@@ -197,6 +197,8 @@ public class UIManager : MonoBehaviour
     public void openShop()
     {
         levelManager.instance.isShop = true;
+        // Reset before leaving, as in home(): the repair popup and the loss screens freeze time.
+        Time.timeScale = 1f;
         SceneManager.LoadScene(1);
     }
 

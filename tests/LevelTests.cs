@@ -82,6 +82,9 @@ public class LevelTests
         Assert.True(Shown("repairRodPopUp"));
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Level.manager.pauseBtn.activeSelf);
+
+        Press("shop");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Theory]
