@@ -69,23 +69,23 @@ public class UIManager : MonoBehaviour
 
     private GameObject fishHealthParent;
 
-    private Image Flare;
+    private Image flareImage;
 
     private float alpha = 255;
 
-    private int count;
+    private int sliderSwings;
 
-    private int count1;
+    private int castImageSwaps;
 
-    private int count2;
+    private int blinkSteps;
 
-    private int x;
+    private int helpPopUpToggles;
 
     private int gameOverType;
 
     private float prevTimeValue;
 
-    private bool found;
+    private bool flareFading;
     private bool isClickedFirstTime;
 
     private bool strike;
@@ -100,9 +100,9 @@ public class UIManager : MonoBehaviour
     [HideInInspector]
     public bool strikeSequenceBool;
 
-    private bool sliderFalse;
+    private bool sliderHidden;
 
-    private Vector3 orignalPos;
+    private Vector3 helpPopUpOriginalPos;
 
     private Vector3 gameOverPanelOriginalPos;
 
@@ -141,7 +141,7 @@ public class UIManager : MonoBehaviour
 
 
         //loading content s
-        Flare = flare.GetComponent<Image>();
+        flareImage = flare.GetComponent<Image>();
 
         // Awake runs before Start, so fishIndex is already chosen here.
         fishHealthParent = activeFish().transform.Find("fishPower").gameObject;
@@ -202,9 +202,9 @@ public class UIManager : MonoBehaviour
         SceneManager.LoadScene(1);
     }
 
-    public void waitForVideoComplete(int x)
+    public void waitForVideoComplete(int type)
     {
-        PlayerPrefs.SetInt("watchVideoType", x);
+        PlayerPrefs.SetInt("watchVideoType", type);
     }
 
     public void watchVideo(int type)
@@ -379,7 +379,7 @@ public class UIManager : MonoBehaviour
         helpBtn.SetActive(true);
         helpscreen.SetActive(true);
         // Once the cast needle has been hidden after casting, resuming must not bring it back.
-        if (!sliderFalse)
+        if (!sliderHidden)
         {
             slider.transform.parent.gameObject.SetActive(true);
         }
@@ -393,7 +393,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     private void animateBtnCast()
     {
-        if (count1 % 2 == 0)
+        if (castImageSwaps % 2 == 0)
         {
             btnImg1.SetActive(false);
             btnImg2.SetActive(true);
@@ -404,7 +404,7 @@ public class UIManager : MonoBehaviour
             btnImg2.SetActive(false);
         }
 
-        count1++;
+        castImageSwaps++;
         Invoke("animateBtnCast", 1f);
     }
 
@@ -415,7 +415,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     private void animateSlider()
     {
-        if (count % 2 == 0)
+        if (sliderSwings % 2 == 0)
         {
             iTween.RotateTo(slider, iTween.Hash("z", -45, "time", 2f, "easeType", iTween.EaseType.easeInOutSine));
         }
@@ -424,7 +424,7 @@ public class UIManager : MonoBehaviour
             iTween.RotateTo(slider, iTween.Hash("z", 45, "time", 2f, "easeType", iTween.EaseType.easeInOutSine));
         }
 
-        count++;
+        sliderSwings++;
         Invoke("animateSlider", 2);
     }
 
@@ -445,7 +445,7 @@ public class UIManager : MonoBehaviour
             flare.SetActive(true);
             iTween.ScaleTo(flare, new Vector3(flare.transform.localScale.x + 1f,
                 flare.transform.localScale.y + 1f, flare.transform.localScale.z + 1f), 0.5f);
-            found = true;
+            flareFading = true;
             iTween.PunchScale(buttonParent, new Vector3(buttonParent.transform.localScale.x,
                 buttonParent.transform.localScale.y, buttonParent.transform.localScale.z), 0.5f);
 
@@ -512,14 +512,14 @@ public class UIManager : MonoBehaviour
 
 
         // called when cast button is pressed
-        if (found)
+        if (flareFading)
         {
             // At 600 per second, 255 fades out in about 0.43 s, close to the 0.4 s before the
             // flare is hidden.
             if (alpha > 1) 
             {
                 alpha -= Time.deltaTime * 600;
-                Flare.color = new Color32(255, 255, 255, (byte)alpha);
+                flareImage.color = new Color32(255, 255, 255, (byte)alpha);
             }
             
         }
@@ -815,16 +815,16 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles on x parity: even calls open help and freeze after the 1.5 s slide, odd calls close
-    /// it and resume.
+    /// Toggles on helpPopUpToggles parity: even calls open help and freeze after the 1.5 s slide,
+    /// odd calls close it and resume.
     /// </summary>
     public void helpPopUpfunc()
     {
-        if (x % 2 == 0)
+        if (helpPopUpToggles % 2 == 0)
         {
             progressBarParent.SetActive(false);
             progressBar.fillAmount = 0.5f;
-            orignalPos = helpPopUp.transform.position;
+            helpPopUpOriginalPos = helpPopUp.transform.position;
             iTween.MoveTo(helpPopUp, helpPopUpRef.transform.position, 1.5f);
             Invoke("stopTime", 1.5f);
         }
@@ -834,10 +834,10 @@ public class UIManager : MonoBehaviour
             progressBarParent.SetActive(true);
             progressBar.fillAmount = 0.5f;
             resumeTime();
-            iTween.MoveTo(helpPopUp, orignalPos, 1.5f);
+            iTween.MoveTo(helpPopUp, helpPopUpOriginalPos, 1.5f);
             helpPopUpBool = false;
         }
-        x++;
+        helpPopUpToggles++;
 
     }
 
@@ -849,14 +849,14 @@ public class UIManager : MonoBehaviour
     {
         reelSound.Play();
         yield return new WaitForSeconds(.4f);
-        found = false;
+        flareFading = false;
         flare.SetActive(false);
         iTween.ScaleTo(flare, new Vector3(1, 1, 1), .1f);
         yield return new WaitForSeconds(3);
         
         slider.transform.parent.gameObject.SetActive(false);
         // Tells resume not to show the needle again.
-        sliderFalse = true;
+        sliderHidden = true;
         yield return new WaitForSeconds(2);
         animateBlink();
         reelSound.Stop();
@@ -865,13 +865,13 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Eight steps 0.7 s apart (5.6 s); count2 reaching 8 is what unlocks reeling.
+    /// Eight steps 0.7 s apart (5.6 s); blinkSteps reaching 8 is what unlocks reeling.
     /// </summary>
     public void animateBlink()
     {
-        if (count2 < 8)
+        if (blinkSteps < 8)
         {
-            if (count2 % 2 == 0)
+            if (blinkSteps % 2 == 0)
             {
 
                 blinkImg.SetActive(true);
@@ -881,7 +881,7 @@ public class UIManager : MonoBehaviour
                 blinkImg.SetActive(false);
             }
             Invoke("animateBlink", 0.7f);
-            count2++;
+            blinkSteps++;
         }
         else
         {
@@ -909,7 +909,7 @@ public class UIManager : MonoBehaviour
 
 
         // Presses are ignored until the blink has finished.
-        if (count2 > 7)
+        if (blinkSteps > 7)
         {
          
 
