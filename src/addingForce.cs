@@ -9,20 +9,19 @@ public class addingForce : MonoBehaviour {
     public GameObject originalRopeNewPos;
     public GameObject fishPos;
     public GameObject mainCamera;
-    private float initialRodPos;
+    private float initialRodPitch;
     public float force;
     private Rigidbody body;
-    private int count;
-    private bool found;
+    private int idleSwings;
+    private bool sequenceStarted;
     public levelSpawner levels;
     // Start is called before the first frame update
     void Start() {
-        found = false;
+        sequenceStarted = false;
         fishPos = manager.activeFish();
         
-        Vector3 rotation = fishingRodAnchor.transform.eulerAngles;
         // Kept so sequenceOnePart can return the rod to this pitch after the +50 swing.
-        initialRodPos = rotation.x;
+        initialRodPitch = fishingRodAnchor.transform.eulerAngles.x;
 
         body = lastCylinder.GetComponent<Rigidbody>();
         fishingRodIdle();
@@ -43,19 +42,19 @@ public class addingForce : MonoBehaviour {
     private void fishingRodIdle(){
         // Alternating parity swings the rod +5 then -5 degrees, so it sways around its start
         // angle.
-        if(count % 2 == 0){
+        if(idleSwings % 2 == 0){
             iTween.RotateTo(gameObject, new Vector3(transform.eulerAngles.x + 5f, transform.eulerAngles.y, transform.eulerAngles.z), 1f);
         }else{
             iTween.RotateTo(gameObject, new Vector3(transform.eulerAngles.x - 5f, transform.eulerAngles.y, transform.eulerAngles.z), 1f);
         }
         
-        count++;
+        idleSwings++;
         Invoke("fishingRodIdle", Random.Range(0.5f, 2f));
     }
 
     public void sequenceOne(){
         // Guards the catch sequence so it runs only once.
-        if(!found){
+        if(!sequenceStarted){
             // The idle sway reschedules itself, so it must be cancelled before the catch swing.
             CancelInvoke("fishingRodIdle");
             iTween.RotateTo(fishingRodAnchor, new Vector3(fishingRodAnchor.transform.eulerAngles.x + 50f, fishingRodAnchor.transform.eulerAngles.y, fishingRodAnchor.transform.eulerAngles.z), 0.5f);
@@ -64,7 +63,7 @@ public class addingForce : MonoBehaviour {
             // about 0.83 real seconds.
             Invoke("sequenceOnePart", 0.5f);
             Time.timeScale = 0.6f;
-            found = true;
+            sequenceStarted = true;
         }
     }
 
@@ -77,7 +76,7 @@ public class addingForce : MonoBehaviour {
         tempRope.SetActive(false);
         iTween.RotateTo(mainCamera, new Vector3(mainCamera.transform.eulerAngles.x + 30f, mainCamera.transform.eulerAngles.y, mainCamera.transform.eulerAngles.z), 14f);
         Invoke("changeTime", 1f);
-        iTween.RotateTo(fishingRodAnchor, new Vector3(initialRodPos, fishingRodAnchor.transform.eulerAngles.y, fishingRodAnchor.transform.eulerAngles.z), 0.5f);
+        iTween.RotateTo(fishingRodAnchor, new Vector3(initialRodPitch, fishingRodAnchor.transform.eulerAngles.y, fishingRodAnchor.transform.eulerAngles.z), 0.5f);
         iTween.RotateTo(originalRope, new Vector3(originalRopeNewPos.transform.eulerAngles.x, originalRopeNewPos.transform.eulerAngles.y, originalRopeNewPos.transform.eulerAngles.z), 2f);
         originalRope.SetActive(true);
     }
