@@ -77,7 +77,7 @@ public static class Level
         manager.watchVideoBtn1 = Make("watchVideoBtn1");
         manager.repairRodPopUp = Make("repairRodPopUp", null, Vector3.zero, true, Vector3.zero);
         manager.victoryFadeScreen = WithImage(Make("victoryFadeScreen")).GetComponent<Image>();
-        manager.victoryFadeScreen.color = new Color(0f, 0f, 0f, 0f);
+        manager.victoryFadeScreen.color = Color.clear;
         manager.rodHealthSlider = WithImage(Make("rodHealthSlider")).GetComponent<Image>();
         manager.rodHealthText = Make("rodHealthText").AddComponent<Text>();
         manager.waterSplatterImg = Make("waterSplatterImg", null, Vector3.zero, false);

@@ -667,7 +667,7 @@ public class UIManager : MonoBehaviour
     void FadeToClear()
     {
         // Lerp by 2*deltaTime only approaches the target, so it stops at alpha 0.1 instead of 0.
-        victoryFadeScreen.color = Color.Lerp(victoryFadeScreen.color, new Color(0, 0, 0, 0), 2 * Time.deltaTime);
+        victoryFadeScreen.color = Color.Lerp(victoryFadeScreen.color, Color.clear, 2 * Time.deltaTime);
         if (victoryFadeScreen.color.a < 0.1f)
         {
             CancelInvoke("FadeToClear");
@@ -851,7 +851,7 @@ public class UIManager : MonoBehaviour
         yield return new WaitForSeconds(.4f);
         flareFading = false;
         flare.SetActive(false);
-        iTween.ScaleTo(flare, new Vector3(1, 1, 1), .1f);
+        iTween.ScaleTo(flare, Vector3.one, .1f);
         yield return new WaitForSeconds(3);
         
         slider.transform.parent.gameObject.SetActive(false);

@@ -82,6 +82,7 @@ namespace UnityEngine
             this.a = a;
         }
 
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
 
         public static Color Lerp(Color a, Color b, float t)
