@@ -135,12 +135,12 @@ public class UIManager : MonoBehaviour
         StartCoroutine(checkRodRepair());
                 
 
-        //iT'weens
+        //iTweens
         animateSlider();
         animateBtnCast();
 
 
-        //loading content s
+        //loading content
         flareImage = flare.GetComponent<Image>();
 
         // Awake runs before Start, so fishIndex is already chosen here.
